@@ -1,0 +1,25 @@
+namespace Microsoft.Office.Interop.Excel
+{
+    using System;
+    using System.Diagnostics.CodeAnalysis;
+    using System.Reflection;
+    using System.Runtime.InteropServices;
+
+    /// <summary>
+    /// A minimal embedded Excel Application interface that exposes only the Visible property
+    /// through its dispatch id.
+    /// </summary>
+    [ComImport, Guid("000208D5-0000-0000-C000-000000000046"), DefaultMember("_Default"), TypeIdentifier]
+    public interface _Application
+    {
+        // Properties
+        bool Visible { 
+            [LCIDConversion(0), DispId(0x22e)]
+            get; 
+            [DispId(0x22e)]
+            [LCIDConversion(0)]
+            [param: In]
+            set; 
+        }
+    }
+}
