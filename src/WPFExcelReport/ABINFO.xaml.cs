@@ -128,7 +128,7 @@ namespace WPFExcelReport
                     m_exAgent.ReadRangeValue2DataTable(3, 2000, 1, iColCount, "");
 
                     importXML = importXML.Replace("ABINFO.xls", "ABINFO.XML");
-                    m_exAgent.DataSource.WriteXml(importXML); 
+                    m_exAgent.DataSource.WriteXml(importXML, XmlWriteMode.WriteSchema);
                 }
 
 
