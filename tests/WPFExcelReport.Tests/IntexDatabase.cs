@@ -7,7 +7,7 @@ using System.Text;
 using WPFExcelReport;
 using Xunit;
 
-// Two test classes change the current folder.
+// The report tests change the current folder.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace WPFExcelReport.Tests

@@ -11,7 +11,7 @@ namespace ExcelX.ExcelLib
     /// </summary>
     public class ExcelAgent
     {
-        public const string ReportFolder = @"C:\intex.w\Report\";
+        private const string ReportFolder = @"C:\intex.w\Report\";
 
         public ExcelApplication _app = new ExcelApplication();
         // The header row, 1-based.
