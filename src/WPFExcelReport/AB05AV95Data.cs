@@ -38,10 +38,8 @@ namespace WPFExcelReport
                 greigeMeter += Convert.ToDecimal(row["ABASANZSTK"]) * Convert.ToDecimal(row["ABASSTKLG"]) / 1000;
             }
             dwABPOS["GMETER"] = greigeMeter;
-            foreach (DataRow row in weavingData.GetOrder(order).Rows)
-            {
-                dwABPOS["FMETER"] = row["ABPEALFM"];
-            }
+            // The query gave the finishing order's ABPEALFM / 100 as FACTLENG.
+            dwABPOS["FMETER"] = dwABPOS["FACTLENG"];
         }
     }
 }
