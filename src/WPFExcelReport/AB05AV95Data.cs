@@ -20,11 +20,10 @@ namespace WPFExcelReport
             AB55AV95Data weavingData = new AB55AV95Data();
             weavingData.proxy = this.proxy;
             weavingData.OracleDB = this.OracleDB;
-            string order = dwABPOS["ABPAUFKRS"] + "-" + dwABPOS["ABPAUFLFD"] + "-" + dwABPOS["ABPAUFPOS"];
             decimal greigeMeter = 0M;
-            foreach (DataRow row in weavingData.GetReserved(order).Rows)
+            foreach (DataRow row in weavingData.GetReserved(AB55AV95Data.OrderKey(dwABPOS, "ABPAUF")).Rows)
             {
-                string reserved = row["ABPAUFKRS"] + "-" + row["ABPAUFLFD"] + "-" + row["ABPAUFPOS"];
+                string reserved = AB55AV95Data.OrderKey(row, "ABPAUF");
                 string orderType = row["ABPAUFART"].ToString().Trim();
                 if (orderType == "DI")
                 {

@@ -16,7 +16,7 @@ namespace WPFExcelReport
         /// </summary>
         public DataSet GetABPOS(DataRow dwABPOS)
         {
-            return GetOrder(dwABPOS["ABPAUFKRS"] + "-" + dwABPOS["ABPAUFLFD"] + "-" + dwABPOS["ABPAUFPOS"]).DataSet;
+            return GetOrder(OrderKey(dwABPOS, "ABPAUF")).DataSet;
         }
 
         /// <summary>
@@ -25,9 +25,8 @@ namespace WPFExcelReport
         /// </summary>
         public DataSet GetMATYARNINFO(DataRow dwUIABPOS, DataRow dwABPOS)
         {
-            string order = dwUIABPOS["WBAUFKRS"] + "-" + dwUIABPOS["WBAUFLFD"] + "-" + dwUIABPOS["WBAUFPOS"];
             return Query("SELECT ZUNEUDAT FROM GAAUF WHERE GAAUFKRS = :KRS AND GAAUFLFD = :LFD AND GAAUFPOS = :POS",
-                order, "GAAUF").DataSet;
+                OrderKey(dwUIABPOS, "WBAUF"), "GAAUF").DataSet;
         }
 
         /// <summary>
@@ -41,6 +40,14 @@ namespace WPFExcelReport
                 dwABPOS["GRALENG"] = row["ABPEALFM"];
             }
             return GetReserved(OrderNum).DataSet;
+        }
+
+        /// <summary>
+        /// The key "KK-LLLLLL-PPP" of the order in the row's [prefix]KRS/LFD/POS.
+        /// </summary>
+        internal static string OrderKey(DataRow row, string prefix)
+        {
+            return row[prefix + "KRS"] + "-" + row[prefix + "LFD"] + "-" + row[prefix + "POS"];
         }
 
         /// <summary>
