@@ -132,9 +132,7 @@ namespace WPFExcelReport
                 }
 
 
-                // importXML points at the .XML copy only when the template existed; otherwise it
-                // still names the .xls, which the second check then finds missing, leaving SndDg
-                // without data.
+                importXML = importXML.Replace("ABINFO.xls", "ABINFO.XML");
                 if (File.Exists(importXML))
                 {
                     setANINFOR.ReadXml(importXML);
@@ -310,14 +308,28 @@ namespace WPFExcelReport
 
         private void btnPrint_Click(object sender, RoutedEventArgs e)
         {
-            string pt = "DirectPrint";
-            GenerateReport(pt);
+            try
+            {
+                string pt = "DirectPrint";
+                GenerateReport(pt);
+            }
+            catch (Exception ex)
+            {
+                Tracer.Error(ex.StackTrace, ex);
+            }
         }
 
         private void btnPrintPreview_Click(object sender, RoutedEventArgs e)
         {
-            string pt = "OpenExcel";
-            GenerateReport(pt);
+            try
+            {
+                string pt = "OpenExcel";
+                GenerateReport(pt);
+            }
+            catch (Exception ex)
+            {
+                Tracer.Error(ex.StackTrace, ex);
+            }
         }
         public void GenerateReport(string PrintType)
         {
