@@ -47,17 +47,17 @@ namespace WPFExcelReport
         /// </summary>
         public DataSet GetABPOS(DataRow dwABPOS)
         {
-            DataSet set = new DataSet();
-            DataSet set2 = new DataSet();
+            DataSet result = new DataSet();
+            DataSet queryResult = new DataSet();
             DataTable table = null;
             try
             {
-                OracleCommand cmdText = this.OracleDB.CreateCommand();
+                OracleCommand cmd = this.OracleDB.CreateCommand();
                 // The empty and constant columns (FORDERNUM, REMAINDAYS '5', FNVKDIFF '0', GMETER,
                 // FMETER) only reserve places that the loop below or BuildABPOS overwrite.
                 // ABARESQTY turns a piece count times a piece length from millimetres into yards,
                 // e.g. 2 pieces of 45720 gives 91.44 m, which is 100.0 yd.
-                cmdText.CommandText = "SELECT distinct '' AS FORDERNUM,'' AS VKPAUFNUM,'' AS ARTICLE,"
+                cmd.CommandText = "SELECT distinct '' AS FORDERNUM,'' AS VKPAUFNUM,'' AS ARTICLE,"
                                        + "VKPAUFKRS,VKPAUFLFD, VKPAUFPOS,VKPNEUDAT,VKPAENDDAT,"
                                        + "KDKUNDNA,VKPWUTERM,'5' AS REMAINDAYS, VKPMEEH,VKPMENGE1, VKPLIEFTERM, "
                                        + "VKPLIEFTERM AS SALESREPLAY,Round(ABASANZSTK*ABASSTKLG*0.001/0.9144,1) AS ABARESQTY,'0' AS FNVKDIFF,"
@@ -79,10 +79,10 @@ namespace WPFExcelReport
 
                 // When the proxy returns no table, the method hands back an empty set rather than
                 // a table with no rows.
-                set2 = base.Connect2Proxy(cmdText);
-                if (set2.Tables.Count > 0)
+                queryResult = base.Connect2Proxy(cmd);
+                if (queryResult.Tables.Count > 0)
                 {
-                    table = set2.Tables[0];
+                    table = queryResult.Tables[0];
                     table.TableName = "ABPOS";
                     base.SetDefault(table);
                     Queue columnNames = new Queue();
@@ -94,73 +94,64 @@ namespace WPFExcelReport
                     // These quantity columns are divided by 100 before FNVKDIFF is computed from
                     // them, so this step must stay ahead of the loop.
                     base.DivideBy100(table, columnNames);
-                    string str4 = "";
+                    string dueDate = "";
                     foreach (DataRow row in table.Rows)
                     {
                         string columnName = "KDKUNDNA";
                         // The database text holds GB2312 bytes read as Latin-1. Re-reading those
                         // bytes as ISO-8859-1 and decoding them as gb2312 restores the Chinese
                         // characters. Running this twice on the same row would garble the text.
-                        string str6 = Encoding.GetEncoding("gb2312").GetString(Encoding.GetEncoding("ISO-8859-1").GetBytes(row[columnName].ToString().Trim()));
-                        row[columnName] = str6;
+                        string decoded = Encoding.GetEncoding("gb2312").GetString(Encoding.GetEncoding("ISO-8859-1").GetBytes(row[columnName].ToString().Trim()));
+                        row[columnName] = decoded;
                         columnName = "ABPFARBE";
-                        str6 = Encoding.GetEncoding("gb2312").GetString(Encoding.GetEncoding("ISO-8859-1").GetBytes(row[columnName].ToString().Trim()));
-                        row[columnName] = str6;
+                        decoded = Encoding.GetEncoding("gb2312").GetString(Encoding.GetEncoding("ISO-8859-1").GetBytes(row[columnName].ToString().Trim()));
+                        row[columnName] = decoded;
                         columnName = "VKPPOSTYP";
-                        str6 = Encoding.GetEncoding("gb2312").GetString(Encoding.GetEncoding("ISO-8859-1").GetBytes(row[columnName].ToString().Trim()));
-                        row[columnName] = str6;
+                        decoded = Encoding.GetEncoding("gb2312").GetString(Encoding.GetEncoding("ISO-8859-1").GetBytes(row[columnName].ToString().Trim()));
+                        row[columnName] = decoded;
                         columnName = "STDBATCHNO";
-                        str6 = Encoding.GetEncoding("gb2312").GetString(Encoding.GetEncoding("ISO-8859-1").GetBytes(row[columnName].ToString().Trim()));
-                        row[columnName] = str6;
+                        decoded = Encoding.GetEncoding("gb2312").GetString(Encoding.GetEncoding("ISO-8859-1").GetBytes(row[columnName].ToString().Trim()));
+                        row[columnName] = decoded;
                         columnName = "ABPBESCHICH";
-                        str6 = Encoding.GetEncoding("gb2312").GetString(Encoding.GetEncoding("ISO-8859-1").GetBytes(row[columnName].ToString().Trim()));
-                        row[columnName] = str6;
-                        str4 = row["VKPWUTERM"].ToString().Trim();
+                        decoded = Encoding.GetEncoding("gb2312").GetString(Encoding.GetEncoding("ISO-8859-1").GetBytes(row[columnName].ToString().Trim()));
+                        row[columnName] = decoded;
+                        dueDate = row["VKPWUTERM"].ToString().Trim();
                         // A VKPWUTERM of "0" means no date. That row keeps the placeholder
                         // REMAINDAYS of 5.
-                        if (str4 != "0")
+                        if (dueDate != "0")
                         {
                             // The date is expected as yyyyMMdd, for example 20240315. Any other
                             // length throws, and the catch then drops the whole result set.
-                            int year = Convert.ToInt16(str4.Substring(0, 4));
-                            int month = Convert.ToInt16(str4.Substring(4, 2));
-                            int day = Convert.ToInt16(str4.Substring(6, 2));
+                            int year = Convert.ToInt16(dueDate.Substring(0, 4));
+                            int month = Convert.ToInt16(dueDate.Substring(4, 2));
+                            int day = Convert.ToInt16(dueDate.Substring(6, 2));
                             DateTime time = new DateTime(year, month, day);
                             // The count is rounded down, so a due date 1.5 days ahead gives 1 and
                             // one just past gives -1.
                             row["REMAINDAYS"] = Math.Floor(time.Subtract(DateTime.Now).TotalDays).ToString();
                         }
-                        double num11 = Convert.ToDouble(row["VKPMENGE1"].ToString());
-                        double num12 = Convert.ToDouble(row["FACTLENG"].ToString());
+                        double orderedYards = Convert.ToDouble(row["VKPMENGE1"].ToString());
+                        double finishedMeters = Convert.ToDouble(row["FACTLENG"].ToString());
                         // FNVKDIFF is only computed once finishing has reported a length. Before
                         // that it stays "0".
-                        if (num12 > 0.0)
+                        if (finishedMeters > 0.0)
                         {
                             // FACTLENG is in metres and VKPMENGE1 in yards, e.g. 914.4 m against
                             // 990 yd gives -10.
-                            row["FNVKDIFF"] = (num12 / 0.9144) - num11;
+                            row["FNVKDIFF"] = (finishedMeters / 0.9144) - orderedYards;
                         }
-                        DataRow row3 = row;
-                        string str7 = "FORDERNUM";
-                        object[] values = new object[] { row["ABPAUFKRS"].ToString(), "-", row["ABPAUFLFD"].ToString(), "-", row["ABPAUFPOS"].ToString() };
-                        row3[str7] = string.Concat(values);
-                        DataRow row4 = row;
-                        string str8 = "VKPAUFNUM";
-                        object[] objArray2 = new object[] { row["VKPAUFKRS"].ToString(), "-", row["VKPAUFLFD"].ToString(), "-", row["VKPAUFPOS"].ToString() };
-                        row4[str8] = string.Concat(objArray2);
-                        DataRow row5 = row;
-                        string str9 = "ARTICLE";
-                        object[] objArray3 = new object[] { row["ABPART"].ToString().Trim(), "-", row["ABPFARBE"].ToString().Trim(), "-", row["ABPVAR"].ToString().Trim() };
-                        row5[str9] = string.Concat(objArray3);
+                        row["FORDERNUM"] = row["ABPAUFKRS"].ToString() + "-" + row["ABPAUFLFD"].ToString() + "-" + row["ABPAUFPOS"].ToString();
+                        row["VKPAUFNUM"] = row["VKPAUFKRS"].ToString() + "-" + row["VKPAUFLFD"].ToString() + "-" + row["VKPAUFPOS"].ToString();
+                        row["ARTICLE"] = row["ABPART"].ToString().Trim() + "-" + row["ABPFARBE"].ToString().Trim() + "-" + row["ABPVAR"].ToString().Trim();
                     }
-                    set.Merge(set2);
+                    result.Merge(queryResult);
                 }
             }
             catch (Exception exception)
             {
                 Tracer.Error(exception.StackTrace, exception);
             }
-            return set;
+            return result;
         }
 
         /// <summary>
