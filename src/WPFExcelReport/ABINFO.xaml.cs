@@ -190,11 +190,11 @@ namespace WPFExcelReport
                 }
 
                 dwUIABPOS["ABPZUGET"] = "0";
-                dwUIABPOS["ABPART"] = txtArticle.Text.ToString().Trim();
+                dwUIABPOS["ABPART"] = txtArticle.Text.Trim();
 
                 //拿日期
-                string strStartT = gsendstartdate.Text.ToString().Trim();
-                string strEndT = gsendenddate.Text.ToString().Trim();
+                string strStartT = gsendstartdate.Text.Trim();
+                string strEndT = gsendenddate.Text.Trim();
 
                 // An empty start date falls back to 20000101 and an empty end date to 29990101, so
                 // leaving both blank queries the whole range; dates are passed on as yyyyMMdd
@@ -297,8 +297,7 @@ namespace WPFExcelReport
         {
             try
             {
-                string pt = "JustExcel";
-                GenerateReport(pt);
+                GenerateReport("JustExcel");
             }
             catch (Exception ex)
             {
@@ -310,8 +309,7 @@ namespace WPFExcelReport
         {
             try
             {
-                string pt = "DirectPrint";
-                GenerateReport(pt);
+                GenerateReport("DirectPrint");
             }
             catch (Exception ex)
             {
@@ -323,8 +321,7 @@ namespace WPFExcelReport
         {
             try
             {
-                string pt = "OpenExcel";
-                GenerateReport(pt);
+                GenerateReport("OpenExcel");
             }
             catch (Exception ex)
             {
@@ -342,8 +339,6 @@ namespace WPFExcelReport
                 string VKPAUFNUM = "";
                 string FORDERNUM = "";
                 bool IADD = false;
-                VKPAUFNUM = "";
-                FORDERNUM = "";
                 // Each result row is matched to template rows by VKPAUFNUM and FORDERNUM together;
                 // only the last match is updated when there are several, and rows with no match
                 // are appended.

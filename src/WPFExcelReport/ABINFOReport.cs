@@ -117,7 +117,6 @@ namespace WPFExcelReport
                 Tracer.Error(ex.StackTrace, ex);
                 throw;
             }
-            return;
         }
 
         public override void WriteExcelReport(string fileType)
