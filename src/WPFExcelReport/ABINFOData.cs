@@ -140,8 +140,8 @@ namespace WPFExcelReport
                             // 990 yd gives -10.
                             row["FNVKDIFF"] = (finishedMeters / 0.9144) - orderedYards;
                         }
-                        row["FORDERNUM"] = row["ABPAUFKRS"].ToString() + "-" + row["ABPAUFLFD"].ToString() + "-" + row["ABPAUFPOS"].ToString();
-                        row["VKPAUFNUM"] = row["VKPAUFKRS"].ToString() + "-" + row["VKPAUFLFD"].ToString() + "-" + row["VKPAUFPOS"].ToString();
+                        row["FORDERNUM"] = AB55AV95Data.OrderKey(row, "ABPAUF");
+                        row["VKPAUFNUM"] = AB55AV95Data.OrderKey(row, "VKPAUF");
                         row["ARTICLE"] = row["ABPART"].ToString().Trim() + "-" + row["ABPFARBE"].ToString().Trim() + "-" + row["ABPVAR"].ToString().Trim();
                     }
                     result.Merge(queryResult);
@@ -269,7 +269,7 @@ namespace WPFExcelReport
                             // columns read below.
                             if (orderType == "VW")
                             {
-                                this.OrderNum = row["ABPAUFKRS"].ToString() + "-" + row["ABPAUFLFD"].ToString() + "-" + row["ABPAUFPOS"].ToString();
+                                this.OrderNum = AB55AV95Data.OrderKey(row, "ABPAUF");
                                 warpData.GetReservedOrder(dwWork, ref listDIOrder, ref listPROrder, this.OrderNum);
                             }
                         }
